@@ -1,5 +1,5 @@
 using System;
-using Mosoft.Interop.UniV3.UserConnections;
+using Fennotor.Interop.UniV3.UserConnections;
 using System.Windows;
 using System.Runtime.InteropServices;
 using System.IO;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using Mosoft.Interop.UniV3.UserConnections;
+using Fennotor.Interop.UniV3.UserConnections;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Data.SqlClient;
 using System.Windows.Controls;
