@@ -83,7 +83,7 @@ namespace CTimOrderInvoiceGroupsLib
                     return false;
 
                 // Hook the resolver before MainWindow is created, so the window's dependencies
-                // load from this component's folder. It is unhooked only after the dialog returns.
+                // load from this component's folder. It is unhooked when the dialog ends or fails.
                 AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
                 Window = new MainWindow(Connection);
@@ -97,6 +97,7 @@ namespace CTimOrderInvoiceGroupsLib
             }
             catch (Exception e)
             {
+                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
                 MessageBox.Show("Activate: " + e.Message);
                 return false;
             }

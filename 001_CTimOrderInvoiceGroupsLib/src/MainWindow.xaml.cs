@@ -197,15 +197,16 @@ WHERE ISNULL(tm.tl_employeeref,0) <> 0 AND ISNULL(tm.transtype,0) = 0 AND tm.Ord
                     hour.EmployeeName = (string)dr["EmployeeName"];
                     hour.Date = (DateTime)dr["Date"];
                     hour.TimeartNr = (int)dr["HourActivityRef"];
-                    hour.TimeartName = (string)dr["HourActivityName"];
+                    // An hour with no matching activity row gets an empty name.
+                    hour.TimeartName = Convert.ToString(dr["HourActivityName"]);
                     hour.CustomertNr = (int)dr["CustomerRef"];
                     hour.CustomerName = (string)dr["CustomerName"];
                     // Amount is rounded to two decimals for display only; the stored value is
                     // untouched.
                     hour.Sum = Math.Round((double)dr["Amount"],2);
                     hour.Itemnr = (string)dr["ItemNo"];
-                    // Remarks has no ISNULL in the query, so a NULL remark makes this cast throw.
-                    hour.Text = (string)dr["Remarks"];
+                    // A NULL remark is shown as an empty text.
+                    hour.Text = Convert.ToString(dr["Remarks"]);
                     hours.Add(hour);
                 }
             }
@@ -223,7 +224,8 @@ WHERE ISNULL(tm.tl_employeeref,0) <> 0 AND ISNULL(tm.transtype,0) = 0 AND tm.Ord
             dynamic ctimreg = Activator.CreateInstance(Type.GetTypeFromProgID("CTimReg2Lib.CTimReg2"));
             ctimreg.us = Connection.US;
             HoursRecord record = HoursGrid.SelectedItem as HoursRecord;
-            // Throws when no hour is selected, since record is then null.
+            if (record == null)
+                return;
             ctimreg.ActivateByID(DBNull.Value, record.Id.ToString());
         }
 
@@ -260,10 +262,12 @@ WHERE ISNULL(tm.tl_employeeref,0) <> 0 AND ISNULL(tm.transtype,0) = 0 AND tm.Ord
             {
                 dynamic ctimprice = Activator.CreateInstance(Type.GetTypeFromProgID("CTimPriceLib.CTimPrice"));
                 ctimprice.us = Connection.US;
-                // Any failure from the price recalculation is swallowed with no message.
                 ctimprice.ActivateRecalc(strDataWhere: "", strIDList: IdList);
             }
-            catch { }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         private void UpdateWagesAndCosts_Click(object sender, RoutedEventArgs e)
@@ -280,10 +284,12 @@ WHERE ISNULL(tm.tl_employeeref,0) <> 0 AND ISNULL(tm.transtype,0) = 0 AND tm.Ord
             {
                 dynamic ctimpayroll = Activator.CreateInstance(Type.GetTypeFromProgID("CTimPayrollLib.CTimPayroll"));
                 ctimpayroll.us = Connection.US;
-                // Any failure from the payroll recalculation is swallowed with no message.
                 ctimpayroll.ActivateRecalc(strDataWhere: "", strIDList: IdList);
             }
-            catch { }
+            catch (Exception exception)
+            {
+                MessageBox.Show(exception.ToString(), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         #endregion
