@@ -108,8 +108,7 @@ namespace CTimOrderInvoiceGroupsLib
             // Look in the folder of this assembly, not the host's.
             string assemblyPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            AssemblyName name = new AssemblyName(args.Name);
-            string assemblyName = name.Name;
+            string assemblyName = new AssemblyName(args.Name).Name;
 
             // Ignore Xceed.Wpf.Controls.<Theme>
             if (assemblyName.StartsWith("Xceed.Wpf.Controls.") && assemblyName.EndsWith(".Aero2"))

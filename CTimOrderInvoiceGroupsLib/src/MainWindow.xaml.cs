@@ -83,7 +83,7 @@ namespace CTimOrderInvoiceGroupsLib
         {
             // A null selection, such as after a reload, clears the hours grid instead of querying
             // with no group.
-            if ((InvoiceGroupRecord) GroupsGrid.SelectedItem != null)
+            if (GroupsGrid.SelectedItem != null)
             {
                 SelectedGroup = ((InvoiceGroupRecord) GroupsGrid.SelectedItem).GroupId;
                 GetAllHoursLinkedToGroup();
